@@ -1,0 +1,64 @@
+#region Using Statements
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+#endregion
+
+namespace DiggGame
+{
+    /// <summary>
+    /// Title screen: plays the title music once and moves to the main menu on start, A, or after
+    /// the timer.
+    /// </summary>
+    class SvTitleScreen : SvScreenBase
+    {
+        Texture2D bkgTexture;
+        TimeSpan timoutScreen;
+
+        public override void LoadContent()
+        {
+            base.LoadContent();
+            lock (SvScreenManager.instance.lockGDILoadContent)
+            {
+                bkgTexture = screenManager.content.Load<Texture2D>("Background/FenrabexScreen");
+            }
+            timoutScreen = TimeSpan.Zero;
+
+            // Not looped, so the music ends on its own if the player waits.
+            SvSoundPlayList.PlaySoundBackgroundNotLooped("title_bkg");
+        }
+        public override void UnloadContent()
+        {
+            base.UnloadContent();
+        }
+        public override void UpdateGameInput(GameTime gameTime, SvGameInput gameInput)
+        {
+            timoutScreen += gameTime.ElapsedGameTime;
+            SvPlayerStatus.GetSignedInStatus();
+            // Seconds is the component, not the total, so the timeout fires once six whole seconds
+            // have passed.
+            if (gameInput.GameStart || gameInput.btPressedButtonA() || timoutScreen.Seconds > 5)
+            {
+                // Sound threshold is 2 seconds while the timeout is 5, so a skip between 3 and 5
+                // seconds is silent.
+                if (timoutScreen.Seconds <= 2) SvSoundPlayList.PlaySoundEffektPlayList("button_select");
+                // Music is stopped before the menu screen is added so it does not carry over.
+                SvSoundPlayList.soundBackground.StopSound();
+                screenManager.AddScreen(new SvMenuScreen(), null);
+            }
+        }
+
+        public override void Draw(GameTime gameTime)
+        {
+            spriteBatch.Begin();
+            spriteBatch.Draw(bkgTexture, rectScreen, Color.White);
+            base.Draw(gameTime);
+            spriteBatch.End();
+        }
+    }
+}
