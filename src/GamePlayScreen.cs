@@ -1533,15 +1533,16 @@ namespace DiggGame
 
 
         /// <summary>
-        /// Starts loading fonts, textures, stones and tools on a background thread;
-        /// contentLoadingDone turns true once everything is loaded.
+        /// Loads fonts, textures, stones and tools; contentLoadingDone turns true once everything
+        /// is loaded.
         /// </summary>
         public static void LoadContentBackGroundThread()
         {
             GamePlayScreen.contentLoadingDone = false;
 
-            threadWorker = new Thread(LoadContentWorkerThread);
-            threadWorker.Start();
+            // MonoGame DesktopGL makes textures on the main thread only: a loader thread would
+            // wait for it while holding lockGDILoadContent, which the main thread waits for.
+            LoadContentWorkerThread();
         }
 
         //------------------------------------------------------------------

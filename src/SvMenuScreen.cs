@@ -832,7 +832,7 @@ namespace DiggGame
                 gamma = (float)Math.Abs(Math.Sin(timePulateSelectedMenu * pulsPeriod));
 
                 tint = Color.DarkGoldenrod;
-                tint = new Color(tint.R, (byte)(tint.G * gamma), tint.B, 255);
+                tint = new Color(tint.R, (byte)(tint.G * gamma), tint.B, (byte)255);
             }
 
             return tint;

@@ -89,6 +89,11 @@ namespace DiggGame
             PlaySoundEffektPlayList(soundName, 1.0f, 0.0f);
         }
 
+        public static void PlaySoundEffektPlayList(string soundName, float fVolume)
+        {
+            PlaySoundEffektPlayList(soundName, fVolume, 0.0f);
+        }
+
         /// <summary>
         /// Unknown names are ignored silently, as are playback failures. Xpos 0 plays flat; any
         /// other value pans through a 3D emitter at that X.
