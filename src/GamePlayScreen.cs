@@ -286,8 +286,21 @@ namespace DiggGame
             // because stick up is positive while screen Y grows downward.
             curPadState = GamePad.GetState(SvPlayerStatus.GetCurrentPlayerIndex());
 
+            lastState = curState;
+            curState = Keyboard.GetState();
+            Lastms = ms;
+            ms = Mouse.GetState();
+
             curMousePos.X += curPadState.ThumbSticks.Left.X * 10;
             curMousePos.Y -= curPadState.ThumbSticks.Left.Y * 10;
+
+            // The game is drawn into titleSafeArea scaled by titleSafeAreaScale, so a moved mouse
+            // maps back through both.
+            if (ms.X != Lastms.X || ms.Y != Lastms.Y)
+            {
+                curMousePos.X = (ms.X - screenManager.titleSafeArea.X) / screenManager.titleSafeAreaScale;
+                curMousePos.Y = (ms.Y - screenManager.titleSafeArea.Y) / screenManager.titleSafeAreaScale;
+            }
 
             // The cursor is clamped to 0..1200 by 0..650.
             if (curMousePos.X < 0)
