@@ -91,14 +91,7 @@ namespace DiggGame.Tests
 
         public T Current<T>() where T : SvScreenBase => Screens.currentScreen as T;
 
-        public void Key(string key)
-        {
-            Focus();
-            Xdotool("keydown " + key);
-            Frames(3);
-            Xdotool("keyup " + key);
-            Frames(3);
-        }
+        public void Key(string key) => KeyHeld(key, 3);
 
         public void KeyHeld(string key, int frames)
         {

@@ -64,7 +64,7 @@ namespace DiggGame.Tests
             Assert.True(Get<IList>(screen, "loots").Count > 0);
             game.WaitFor(() => Field<long>(screen, "pengar") > 0, "the stone's pay");
 
-            game.Call(() => { Field<IList>(screen, "loots").Clear(); SetField(screen, "level", 0); SetField(screen, "pengar", 9L); });
+            game.Call(() => { Field<IList>(screen, "loots").Clear(); SetField(screen, "worker", false); SetField(screen, "level", 0); SetField(screen, "pengar", 9L); });
             game.Click(350, 450);
             Assert.Equal(0, Get<int>(screen, "level"));
             Set(screen, "pengar", 10L);
