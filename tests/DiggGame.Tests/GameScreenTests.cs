@@ -15,9 +15,12 @@ namespace DiggGame.Tests
         GamePlayScreen Play()
         {
             game.ToMainMenu();
-            game.Select(game.MenuEntries().Contains("Continue") ? "Continue" : "Start");
+            SelectStart();
             return InGame();
         }
+
+        /// <summary>Selects the menu's Start entry, which reads Continue once a game is saved.</summary>
+        void SelectStart() => game.Select(game.MenuEntries().Contains("Continue") ? "Continue" : "Start");
 
         GamePlayScreen InGame()
         {
@@ -37,7 +40,7 @@ namespace DiggGame.Tests
         {
             game.ToMainMenu();
             game.Call(() => GamePlayScreen.contentLoadingDone = false);
-            game.Select(game.MenuEntries().Contains("Continue") ? "Continue" : "Start");
+            SelectStart();
             game.Frames(10);
             Assert.NotNull(game.Current<SvMenuScreen>());
             game.Call(() => GamePlayScreen.contentLoadingDone = true);
