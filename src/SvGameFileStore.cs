@@ -136,9 +136,9 @@ namespace DiggGame
                     // With nothing queued the switch does no more work and the loop ends on the
                     // next wake.
                     workerState = WORKER_STATE.CLOSE_THREAD;
+                    // Ask the worker thread to exit
+                    exitWorkerThread = true;
                 }
-                // Ask the worker thread to exit
-                exitWorkerThread = true;
 
                 // Wake up the thread, in whatever state
                 eventRunWorkerThread.Set();
@@ -367,6 +367,12 @@ namespace DiggGame
                                 }
                             } break;
                         #endregion Input loop
+                        case WORKER_STATE.DEVICE_ERROR:
+                            // Without a device the queue is never served, so a close waiting for it
+                            // ends here.
+                            if (exitThreadWhenAllWorkFinnished)
+                                exitWorkerThread = true;
+                            break;
                         case WORKER_STATE.CLOSE_THREAD:
                             break;
                         default:

@@ -193,6 +193,34 @@ namespace DiggGame.Tests
             game.Call(() => File.WriteAllBytes(SavePath, file));
         }
 
+        [Fact]
+        public void ClosingTheStoreStillWritesEveryQueuedSave()
+        {
+            game.ToMainMenu();
+            object lockState = Field<object>(typeof(SvGameFileStore), "lockState");
+            SvFileStoreWork[] works = new[] { "QueuedA", "QueuedB", "QueuedC" }
+                .Select(name => new SvFileStoreWork(STORAGE_WORK.WRITE, name, new MemoryStream(new byte[] { 1, 2, 3 }), null)).ToArray();
+            try
+            {
+                game.Call(() =>
+                {
+                    // Held so that all three are queued before the worker serves one.
+                    lock (lockState)
+                    {
+                        foreach (SvFileStoreWork work in works)
+                            SvGameFileStore.StartStreamWorkToFile(work, false);
+                        SvGameFileStore.CloseFileStore();
+                    }
+                });
+                Assert.True(Field<Thread>(typeof(SvGameFileStore), "threadWorker").Join(10000));
+                Assert.All(works, work => Assert.True(work.workDone, work.fileName));
+            }
+            finally
+            {
+                game.Call(() => { SetField(typeof(SvGameFileStore), "threadWorker", null); SvGameFileStore.OpenFileStore("GeologyBusiness"); });
+            }
+        }
+
         /// <summary>Reads the saved game from the store into a screen, as Continue does.</summary>
         void Read(GamePlayScreen screen)
         {
