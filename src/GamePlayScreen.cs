@@ -107,6 +107,7 @@ namespace DiggGame
         private GamePadState curPadState;
         private GamePadState lastPadState;
         private RenderTarget2D renderTarget;
+        private Texture2D rect;
         private List<Particle> particles = new List<Particle>();
         private List<Loot> loots = new List<Loot>();
         private bool saveGameStateActive;
@@ -549,8 +550,6 @@ namespace DiggGame
                 switch (gameState)
                 {
                     case "outside":
-                        break;
-                    case "cave":
                         //Upgrade Button
                         if (curMousePos.X > 150 && curMousePos.X < 550 && curMousePos.Y > 250 && curMousePos.Y < 640)
                         {
@@ -583,6 +582,8 @@ namespace DiggGame
                                     }
                             }
                         }   
+                        break;
+                    case "cave":
 	                    //Digging Button
                         if ((ms.LeftButton == ButtonState.Pressed && Lastms.LeftButton == ButtonState.Released) || (curPadState.Buttons.X == ButtonState.Pressed && lastPadState.Buttons.X == ButtonState.Released))
                             DigProceed(false);
@@ -617,8 +618,8 @@ namespace DiggGame
 
                         // Grid cells are 89 pixels, offset 105 in X and 10 in Y; 9 columns by 8
                         // rows, so index = row*9 + column, e.g. row 2, column 3 is stone 21.
-                        int row = ((int)curMousePos.Y - 10) / rowspace;
-                        int collum = ((int)curMousePos.X - 105) / collumspace;
+                        int row = (int)Math.Floor((curMousePos.Y - 10) / rowspace);
+                        int collum = (int)Math.Floor((curMousePos.X - 105) / collumspace);
 
                         if (collum >= 0 && collum < 9 && row >= 0 && row < 8)
                         {
@@ -756,6 +757,7 @@ namespace DiggGame
                 direction = false;
                 movement = 0;
                 tool_rotation = 0;
+                tool_position.X = 300.0f;
                 dig = false;
                 digfinished = true;
             }
@@ -814,6 +816,7 @@ namespace DiggGame
                 direction = false;
                 movement = 0;
                 tool_rotation = 0;
+                tool_position.X = 300.0f;
                 dig = false;
                 digfinished = true;
             }
@@ -822,8 +825,9 @@ namespace DiggGame
         //--------------------------------------------------------------------
         private void DrawRectangle(Rectangle coords, Color color)
         {
-            // A new 1x1 texture is created on every call.
-            Texture2D rect = new Texture2D(device, 1, 1);
+            // One 1x1 texture is made on the first call and refilled with the colour on each call.
+            if (rect == null)
+                rect = new Texture2D(device, 1, 1);
             rect.SetData(new[] { color });
             spriteBatch.Draw(rect, coords, color);
         }

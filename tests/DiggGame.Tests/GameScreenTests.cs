@@ -1,5 +1,6 @@
 using System.Collections;
 using DiggGame;
+using Microsoft.Xna.Framework;
 using Xunit;
 using static DiggGame.Tests.GameFixture;
 
@@ -56,7 +57,7 @@ namespace DiggGame.Tests
         }
 
         [Fact]
-        public void MineDigsAStoneThatPaysAndUpgradesTheToolOnlyWhenPaid()
+        public void MineDigsAStoneThatPaysAndTheToolSwingsBackToItsPlace()
         {
             GamePlayScreen screen = Play();
             game.Click(990, 50);
@@ -67,17 +68,25 @@ namespace DiggGame.Tests
             Assert.True(Get<IList>(screen, "loots").Count > 0);
             game.WaitFor(() => Field<long>(screen, "pengar") > 0, "the stone's pay");
 
-            game.Call(() => { Field<IList>(screen, "loots").Clear(); SetField(screen, "worker", false); SetField(screen, "level", 0); SetField(screen, "pengar", 9L); });
+            // The tool is bought in the office; a click on it in the mine only digs.
+            game.Call(() => { Field<IList>(screen, "loots").Clear(); SetField(screen, "worker", false); SetField(screen, "level", 4); SetField(screen, "pengar", 100000L); });
             game.Click(350, 450);
-            Assert.Equal(0, Get<int>(screen, "level"));
-            Set(screen, "pengar", 10L);
-            game.Click(350, 450);
-            Assert.Equal(1, Get<int>(screen, "level"));
-            Assert.Equal(0L, Get<long>(screen, "pengar"));
+            Assert.Equal(4, Get<int>(screen, "level"));
+
+            Set(screen, "level", 5);
+            game.Click(800, 300);
+            game.WaitFor(() => !Field<bool>(screen, "dig"), "the drill's swing");
+            Assert.Equal(300f, Get<Vector2>(screen, "tool_position").X);
+
+            // Drawing the mine's loading bar makes no new texture each frame.
+            Func<int> resources = () => Field<List<WeakReference>>(game.Screens.device, "_resources").Count;
+            int before = game.Call(resources);
+            game.Frames(10);
+            Assert.InRange(game.Call(resources), 0, before + 1);
         }
 
         [Fact]
-        public void OfficeHiresWorkersThatDigAndUpgradesBackgroundsOneLevelAtATime()
+        public void OfficeUpgradesTheToolHiresWorkersThatDigAndUpgradesBackgroundsOneLevelAtATime()
         {
             GamePlayScreen screen = Play();
             game.Click(1100, 50);
@@ -89,14 +98,10 @@ namespace DiggGame.Tests
                 SetField(screen, "worker", false);
                 SetField(screen, "workerTime", 1000d);
                 SetField(screen, "workerPrice", 100d);
-                SetField(screen, "pengar", 99L);
+                SetField(screen, "level", 0);
             });
-            game.Click(800, 320);
-            Assert.Equal(0, Get<int>(screen, "workers"));
-            Set(screen, "pengar", 100L);
-            game.Click(800, 320);
-            Assert.Equal(1, Get<int>(screen, "workers"));
-            Assert.Equal(0L, Get<long>(screen, "pengar"));
+            BuysOnlyWhenPaid(screen, 350, 450, "level", 10);
+            BuysOnlyWhenPaid(screen, 800, 320, "workers", 100);
             Assert.Equal(950d, Get<double>(screen, "workerTime"));
             game.WaitFor(() => Field<int>(screen, "Dig_Loading") > 0, "a worker's dig");
 
@@ -117,6 +122,18 @@ namespace DiggGame.Tests
                 game.Click(800, y);
                 Assert.Equal(1, Get<int>(screen, level));
             }
+        }
+
+        /// <summary>A click one short of the price buys nothing; at the price it buys one level.</summary>
+        void BuysOnlyWhenPaid(GamePlayScreen screen, int x, int y, string field, long price)
+        {
+            Set(screen, "pengar", price - 1);
+            game.Click(x, y);
+            Assert.Equal(0, Get<int>(screen, field));
+            Set(screen, "pengar", price);
+            game.Click(x, y);
+            Assert.Equal(1, Get<int>(screen, field));
+            Assert.Equal(0L, Get<long>(screen, "pengar"));
         }
 
         [Fact]
