@@ -39,7 +39,7 @@ namespace DiggGame
             speedX = random.Next(-10, 10);
             // Ensures every particle spins.
             if (rotationchange == 0f)
-                rotationchange++;
+                rotationchange = 0.01f;
         }
 
         public void Update(GraphicsDevice graphics)

@@ -16,6 +16,7 @@ namespace DiggGame
         public float ActivateValue;
         public float FadeSpeed;
         public TimeSpan Timer;
+        TimeSpan held;
 
         public int AnimState;
         public bool ScreenFlip;
@@ -42,6 +43,7 @@ namespace DiggGame
             if (AnimState == 0)
             {
                 ScreenFlip = false;
+                held = TimeSpan.Zero;
                 alpha = StartValue;
                 AnimState = 1;
             }
@@ -78,8 +80,8 @@ namespace DiggGame
                         AnimState++;
                     break;
                 case 2:
-                    Timer -= gameTime.ElapsedGameTime;
-                    if (Timer.TotalSeconds <= 0)
+                    held += gameTime.ElapsedGameTime;
+                    if (held >= Timer)
                     {
                         // Signals the moment the screen is fully covered, before fading back out.
                         ScreenFlip = true;

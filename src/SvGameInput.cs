@@ -319,12 +319,11 @@ namespace DiggGame
         {
             Vector2 playerDir = new Vector2(0, 0);
             if (padState.IsConnected)
-            {
                 playerDir = padState.ThumbSticks.Right;
-                playerDir.Y *= -1.0f;
-            }
             else if (keyState.IsKeyDown(Keys.LeftShift))
                 GetKeybordMove(ref playerDir);
+            // Flips Y for both, as PlayerMove does.
+            playerDir.Y *= -1.0f;
             return playerDir;
         }
 
@@ -602,7 +601,7 @@ namespace DiggGame
                 // ElapsedGameTime.Milliseconds is only the millisecond part of the elapsed span,
                 // so a frame of a second or more undercounts.
                 vibrateMilliSecTimeLow -= gameTime.ElapsedGameTime.Milliseconds;
-                if (vibrateMilliSecTimeLow < 0)
+                if (vibrateMilliSecTimeLow <= 0)
                 {
                     vibrateLowFreqMotor = 0.0f;
                     vibrateMilliSecTimeLow = 0;
@@ -621,7 +620,7 @@ namespace DiggGame
             if (vibrateMilliSecTimeHigh > 0)
             {
                 vibrateMilliSecTimeHigh -= gameTime.ElapsedGameTime.Milliseconds;
-                if (vibrateMilliSecTimeHigh < 0)
+                if (vibrateMilliSecTimeHigh <= 0)
                 {
                     vibrateHighFreqMotor = 0.0f;
                     vibrateMilliSecTimeHigh = 0;

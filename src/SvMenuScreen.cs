@@ -414,6 +414,7 @@ namespace DiggGame
                 {
                     case MenuType.ScreenSafeArea:
                     case MenuType.Audio:
+                        showScreenSafeAreFirstTime = false;
                         SvScreenManager.instance.gameOptions.titleSafeAreaX = screenManager.titleSafeArea.X;
                         SvGameFileStore.SaveGameOptionsToFile(SvScreenManager.instance.gameOptions, new FileSaving_Delegate(FileSaving_Event));
                         SvSoundPlayList.PlaySoundEffektPlayList("button_select", SvScreenManager.instance.gameOptions.volumeSoundEffect);

@@ -201,9 +201,11 @@ namespace DiggGame {
             }
             else {
                 // Without a fade the swap is immediate, so the same push, load and focus rules as
-                // Transition apply here at once; the old screen is not unloaded on this path.
+                // Transition apply here at once, and so is the unload of the old screen.
                 if(stackPopScreen == 1)
                     this.stackScreens.Add(this.currentScreen);                
+                else
+                    this.currentScreen.UnloadContent();
                 this.currentScreen = screen;                
 
                 if(stackPopScreen != 2)

@@ -44,9 +44,8 @@ namespace DiggGame
             // have passed.
             if (gameInput.GameStart || gameInput.btPressedButtonA() || timoutScreen.Seconds > 5)
             {
-                // Sound threshold is 2 seconds while the timeout is 5, so a skip between 3 and 5
-                // seconds is silent.
-                if (timoutScreen.Seconds <= 2) SvSoundPlayList.PlaySoundEffektPlayList("button_select");
+                // The click sound plays only when the player skipped before the timeout.
+                if (timoutScreen.Seconds <= 5) SvSoundPlayList.PlaySoundEffektPlayList("button_select");
                 // Music is stopped before the menu screen is added so it does not carry over.
                 SvSoundPlayList.soundBackground.StopSound();
                 screenManager.AddScreen(new SvMenuScreen(), null);
