@@ -691,7 +691,7 @@ namespace DiggGame
             SvGameOptions gameOptions = new SvGameOptions(SvScreenManager.instance.titleSafeArea.X * -1);
 
             // Atomic file store work access for any thread, do not wait for workDone else
-            lock (streamFileWork)
+            lock (lockState)
             {
                 // If the data was not ready the initial default values are returned.
                 if (streamFileWork.workDone)
