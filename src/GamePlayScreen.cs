@@ -26,7 +26,7 @@ namespace DiggGame
         private static SpriteFont Font6;
         private int Dig_Loading;
         private int loadingstop;
-        private int collumspace = 89;
+        private int columnspace = 89;
         private int rowspace = 89;
         private int hitdamage;
         private int hitdamagestop;
@@ -619,11 +619,11 @@ namespace DiggGame
                         // Grid cells are 89 pixels, offset 105 in X and 10 in Y; 9 columns by 8
                         // rows, so index = row*9 + column, e.g. row 2, column 3 is stone 21.
                         int row = (int)Math.Floor((curMousePos.Y - 10) / rowspace);
-                        int collum = (int)Math.Floor((curMousePos.X - 105) / collumspace);
+                        int column = (int)Math.Floor((curMousePos.X - 105) / columnspace);
 
-                        if (collum >= 0 && collum < 9 && row >= 0 && row < 8)
+                        if (column >= 0 && column < 9 && row >= 0 && row < 8)
                         {
-                            int StenLista = (row * 9) + collum;
+                            int StenLista = (row * 9) + column;
 
                             // Cells past the end of the stone list are ignored and the hint is
                             // moved off screen.
@@ -1018,13 +1018,13 @@ namespace DiggGame
                     spriteBatch.DrawString(Font3, ConvertToMoneyString(pengar.ToString()) + " $", new Vector2(1050, 635), new Color(20, 10, 10, 150));
 
                     int row = 0;
-                    int collum = 0;
+                    int column = 0;
                     int infoYTexts = 50;
                     float fireEffect = 0.0f;
 
                     foreach (var sten in Stone.stone_List)
                     {
-                        Vector2 stonePos = new Vector2(130 + (collum * collumspace), 30 + (row * rowspace));
+                        Vector2 stonePos = new Vector2(130 + (column * columnspace), 30 + (row * rowspace));
 
                         Color textColor = new Color(0, 0, 0);
 
@@ -1091,11 +1091,11 @@ namespace DiggGame
 
                         }
 
-                        collum++;
+                        column++;
                         // Nine stones per row, matching the hit test in Update.
-                        if (collum > 8)
+                        if (column > 8)
                         {
-                            collum = 0;
+                            column = 0;
                             row++;
                         }
 
@@ -1362,7 +1362,7 @@ namespace DiggGame
                 binaryWriter.Write(pengarSten);
                 // Written only to keep the record layout fixed; LoadGameState skips these two
                 // values.
-                binaryWriter.Write(collumspace);
+                binaryWriter.Write(columnspace);
                 binaryWriter.Write(rowspace);
                 binaryWriter.Write(animationFrame);
                 binaryWriter.Write(StoneColor);
@@ -1472,7 +1472,7 @@ namespace DiggGame
                     // The saved grid spacing is read and thrown away, so the current defaults of
                     // 89 always win over whatever an older save held, but the two values must
                     // still be consumed to keep the reader aligned.
-                    binaryReader.ReadInt32(); // collumspace
+                    binaryReader.ReadInt32(); // columnspace
                     binaryReader.ReadInt32(); // rowspace
                     animationFrame = binaryReader.ReadInt32();
                     StoneColor = binaryReader.ReadInt32();

@@ -65,7 +65,7 @@ namespace DiggGame
         private static StorageContainer storageContainer = null;
 
         // To signal a closing event if work required must be done
-        private static bool exitThreadWhenAllWorkFinnished;
+        private static bool exitThreadWhenAllWorkFinished;
 
         // If serious file errors event pause the game with a message display
         public static bool gamePauseOnDisconnectedDevice;
@@ -98,7 +98,7 @@ namespace DiggGame
                     gamePauseOnDisconnectedDevice = false;
 
                     // Used for close operation
-                    exitThreadWhenAllWorkFinnished = false;
+                    exitThreadWhenAllWorkFinished = false;
 
                     // Setup the work queue and start the worker thread
                     fileStoreWorkList = new List<SvFileStoreWork>();
@@ -129,7 +129,7 @@ namespace DiggGame
                 {
                     // Queued writes are still served: the IDLE state sets exitWorkerThread once
                     // the queue is empty.
-                    exitThreadWhenAllWorkFinnished = true;
+                    exitThreadWhenAllWorkFinished = true;
                 }
                 else
                 {
@@ -360,7 +360,7 @@ namespace DiggGame
                                     }
 
                                     // Ready to exit any IO request stacked and closing request waiting by the IDLE state
-                                    if ((fileStoreWorkList.Count == 0) && exitThreadWhenAllWorkFinnished)
+                                    if ((fileStoreWorkList.Count == 0) && exitThreadWhenAllWorkFinished)
                                     {
                                         exitWorkerThread = true;
                                     }
@@ -370,7 +370,7 @@ namespace DiggGame
                         case WORKER_STATE.DEVICE_ERROR:
                             // Without a device the queue is never served, so a close waiting for it
                             // ends here.
-                            if (exitThreadWhenAllWorkFinnished)
+                            if (exitThreadWhenAllWorkFinished)
                                 exitWorkerThread = true;
                             break;
                         case WORKER_STATE.CLOSE_THREAD:

@@ -226,7 +226,7 @@ namespace DiggGame
         // **********************************************************************************
         // GameScreen
         // **********************************************************************************
-        private void GetKeybordMove(ref Vector2 playerDir)
+        private void GetKeyboardMove(ref Vector2 playerDir)
         {
             // LEFT
             if (keyState.IsKeyDown(Keys.Left))
@@ -292,7 +292,7 @@ namespace DiggGame
             if (padState.IsConnected)
                 playerDir = padState.ThumbSticks.Left;
             else if (!keyState.IsKeyDown(Keys.LeftShift))
-                GetKeybordMove(ref playerDir);
+                GetKeyboardMove(ref playerDir);
 
             // Flips Y because stick and key input treat up as positive while screen Y grows
             // downward.
@@ -321,8 +321,8 @@ namespace DiggGame
             if (padState.IsConnected)
                 playerDir = padState.ThumbSticks.Right;
             else if (keyState.IsKeyDown(Keys.LeftShift))
-                GetKeybordMove(ref playerDir);
-            // Flips Y for both, as PlayerMove does.
+                GetKeyboardMove(ref playerDir);
+            // Flips Y for both, as PlayerMoveAcc does.
             playerDir.Y *= -1.0f;
             return playerDir;
         }

@@ -56,7 +56,7 @@ namespace DiggGame
             screenManager.CalculateTitleSafeAreaHeightFromWidth();
 
             // Must run before anything reads SvRandom.random, which is null until then.
-            SvRandom.InitRamdomSeed();
+            SvRandom.InitRandomSeed();
 
             gameInput = new SvGameInput();
 

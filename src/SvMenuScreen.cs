@@ -55,7 +55,7 @@ namespace DiggGame
             selectedMenuIndex = 0;
 
             // Starts the highlight pulse partway through its cycle rather than at zero brightness.
-            timePulateSelectedMenu = 507;
+            timePulseSelectedMenu = 507;
             // Builds the top-level menu before options are loaded, so the Continue/Start choice
             // depends on the save-loading work state at this moment.
             OnSelectedMenu(MenuType.Empty);
@@ -84,7 +84,7 @@ namespace DiggGame
                 selectedMenu = MenuType.ScreenSafeArea;
                 lockedMenu = selectedMenu;
                 menuHelpText = "Back to menu ¤10" + ct_B;
-                showScreenSafeAreFirstTime = true;
+                showScreenSafeAreaFirstTime = true;
             }
             else
             {
@@ -110,7 +110,7 @@ namespace DiggGame
 
         bool trialMode;
         bool updateState;
-        bool showScreenSafeAreFirstTime;
+        bool showScreenSafeAreaFirstTime;
 
         int selectedMenuIndex = 0;
         int nextMenuIndex = 0;
@@ -185,7 +185,7 @@ namespace DiggGame
             OnSelectedMenu(MenuType.Empty);
         }
 
-        double timePulateSelectedMenu = 0;
+        double timePulseSelectedMenu = 0;
         bool loadingGame = false;
         public override void Update(GameTime gameTime)
         {
@@ -283,9 +283,9 @@ namespace DiggGame
 
                         // On first run there is no stack entry to return to, so the top menu is
                         // rebuilt instead of popping.
-                        if (showScreenSafeAreFirstTime)
+                        if (showScreenSafeAreaFirstTime)
                         {
-                            showScreenSafeAreFirstTime = false;
+                            showScreenSafeAreaFirstTime = false;
                             OnSelectedMenu(MenuType.Empty);
                         }
                         else
@@ -414,7 +414,7 @@ namespace DiggGame
                 {
                     case MenuType.ScreenSafeArea:
                     case MenuType.Audio:
-                        showScreenSafeAreFirstTime = false;
+                        showScreenSafeAreaFirstTime = false;
                         SvScreenManager.instance.gameOptions.titleSafeAreaX = screenManager.titleSafeArea.X;
                         SvGameFileStore.SaveGameOptionsToFile(SvScreenManager.instance.gameOptions, new FileSaving_Delegate(FileSaving_Event));
                         SvSoundPlayList.PlaySoundEffektPlayList("button_select", SvScreenManager.instance.gameOptions.volumeSoundEffect);
@@ -761,7 +761,7 @@ namespace DiggGame
             Vector2 ScreenAreaTextPosition = new Vector2(500, 100 + screenManager.titleSafeArea.Y);
 
             // Show this text if setup for the first time
-            if (showScreenSafeAreFirstTime)
+            if (showScreenSafeAreaFirstTime)
             {
                 ScreenAreaTextPosition.X = screenManager.titleSafeArea.X + 200;
                 ScreenAreaTextPosition.Y += 50 * screenManager.titleSafeAreaScale;
@@ -813,7 +813,7 @@ namespace DiggGame
             Color tint = colorMenu;
 
             // How bright is the tint?
-            const float pulsPeriod = 0.006f;
+            const float pulsePeriod = 0.006f;
             float gamma = 1;
 
             if (selectedMenu)
@@ -822,15 +822,15 @@ namespace DiggGame
                 {
                     // Pulse time only advances while the menu list is active, so a locked page
                     // freezes the highlight phase.
-                    timePulateSelectedMenu += gameTime.ElapsedGameTime.Milliseconds;
+                    timePulseSelectedMenu += gameTime.ElapsedGameTime.Milliseconds;
                 }
 
                 // The selected entry pulses in size by up to 0.1 on top of the given scale; the
                 // cosine term ranges 0..2 and is multiplied by 0.05.
-                scale += (float)(Math.Cos(timePulateSelectedMenu * pulsPeriod) + 1) * 0.05f;
+                scale += (float)(Math.Cos(timePulseSelectedMenu * pulsePeriod) + 1) * 0.05f;
                 // Green channel of the highlight follows |sin|, so the colour swings between
                 // DarkGoldenrod and a redder tone with a half-period of about 524 ms (pi / 0.006).
-                gamma = (float)Math.Abs(Math.Sin(timePulateSelectedMenu * pulsPeriod));
+                gamma = (float)Math.Abs(Math.Sin(timePulseSelectedMenu * pulsePeriod));
 
                 tint = Color.DarkGoldenrod;
                 tint = new Color(tint.R, (byte)(tint.G * gamma), tint.B, (byte)255);

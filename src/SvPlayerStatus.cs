@@ -137,13 +137,13 @@ namespace DiggGame
             }
             return false;
         }
-        public static void SetSignedInGamersPresenceMode(GamerPresenceMode presensMode)
+        public static void SetSignedInGamersPresenceMode(GamerPresenceMode presenceMode)
         {
-            foreach (SignedInGamer gamersSingedIn in Gamer.SignedInGamers)
+            foreach (SignedInGamer gamerSignedIn in Gamer.SignedInGamers)
             {
-                if (gamersSingedIn.IsSignedInToLive)
+                if (gamerSignedIn.IsSignedInToLive)
                 {
-                    gamersSingedIn.Presence.PresenceMode = presensMode;
+                    gamerSignedIn.Presence.PresenceMode = presenceMode;
                 }
             }
         }

@@ -10,7 +10,7 @@ namespace DiggGame
         /// Replaces the shared generator; SvRandom.random stays null until this runs from
         /// SvMainGame.Initialize.
         /// </summary>
-        public static void InitRamdomSeed()
+        public static void InitRandomSeed()
         {
             random = new Random();
         }

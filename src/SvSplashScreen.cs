@@ -24,7 +24,7 @@ namespace DiggGame
 
         SvFadeAnimation fade;
 
-        TimeSpan timoutScreen;
+        TimeSpan timeoutScreen;
 
         public override void LoadContent()
         {
@@ -37,7 +37,7 @@ namespace DiggGame
                 titleTexture = screenManager.content.Load<Texture2D>("Misc/GeologyBuisness");
             }
             // Reset here so the countdown starts from zero each time the screen is loaded.
-            timoutScreen = TimeSpan.Zero;
+            timeoutScreen = TimeSpan.Zero;
         }
 
         public override void UnloadContent()
@@ -54,12 +54,12 @@ namespace DiggGame
             
             // TimeSpan.Seconds is the seconds component, not the total, so the check below trips
             // once a whole third second has elapsed.
-            timoutScreen += gameTime.ElapsedGameTime;
-            if (gameInput.GameStart || gameInput.btPressedButtonA() || timoutScreen.Seconds > 2)
+            timeoutScreen += gameTime.ElapsedGameTime;
+            if (gameInput.GameStart || gameInput.btPressedButtonA() || timeoutScreen.Seconds > 2)
             {
                 // The click sound plays only when the player skipped early, not when the timeout
                 // advanced the screen.
-                if (timoutScreen.Seconds <= 2) SvSoundPlayList.PlaySoundEffektPlayList("button_select");
+                if (timeoutScreen.Seconds <= 2) SvSoundPlayList.PlaySoundEffektPlayList("button_select");
                 //Fade Screen
                 fade = new SvFadeAnimation();
                 fade.LoadContent(content, "Misc/PixelBlack", "", Vector2.Zero);

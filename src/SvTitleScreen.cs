@@ -18,7 +18,7 @@ namespace DiggGame
     class SvTitleScreen : SvScreenBase
     {
         Texture2D bkgTexture;
-        TimeSpan timoutScreen;
+        TimeSpan timeoutScreen;
 
         public override void LoadContent()
         {
@@ -27,7 +27,7 @@ namespace DiggGame
             {
                 bkgTexture = screenManager.content.Load<Texture2D>("Background/FenrabexScreen");
             }
-            timoutScreen = TimeSpan.Zero;
+            timeoutScreen = TimeSpan.Zero;
 
             // Not looped, so the music ends on its own if the player waits.
             SvSoundPlayList.PlaySoundBackgroundNotLooped("title_bkg");
@@ -38,14 +38,14 @@ namespace DiggGame
         }
         public override void UpdateGameInput(GameTime gameTime, SvGameInput gameInput)
         {
-            timoutScreen += gameTime.ElapsedGameTime;
+            timeoutScreen += gameTime.ElapsedGameTime;
             SvPlayerStatus.GetSignedInStatus();
             // Seconds is the component, not the total, so the timeout fires once six whole seconds
             // have passed.
-            if (gameInput.GameStart || gameInput.btPressedButtonA() || timoutScreen.Seconds > 5)
+            if (gameInput.GameStart || gameInput.btPressedButtonA() || timeoutScreen.Seconds > 5)
             {
                 // The click sound plays only when the player skipped before the timeout.
-                if (timoutScreen.Seconds <= 5) SvSoundPlayList.PlaySoundEffektPlayList("button_select");
+                if (timeoutScreen.Seconds <= 5) SvSoundPlayList.PlaySoundEffektPlayList("button_select");
                 // Music is stopped before the menu screen is added so it does not carry over.
                 SvSoundPlayList.soundBackground.StopSound();
                 screenManager.AddScreen(new SvMenuScreen(), null);
