@@ -117,7 +117,6 @@ namespace DiggGame
         private const int SAVE_ANIM_TIME = 3000;
 
         public static bool contentLoadingDone = false;
-        private static Thread threadWorker;
 
 
         //--------------------------------------------------------------------
@@ -623,11 +622,11 @@ namespace DiggGame
 
                         if (column >= 0 && column < 9 && row >= 0 && row < 8)
                         {
-                            int StenLista = (row * 9) + column;
+                            int stoneIndex = (row * 9) + column;
 
                             // Cells past the end of the stone list are ignored and the hint is
                             // moved off screen.
-                            if (StenLista >= 0 && StenLista < Stone.stone_List.Count)
+                            if (stoneIndex >= 0 && stoneIndex < Stone.stone_List.Count)
                             {
 
                                 buttontutloc = (curMousePos);
@@ -638,20 +637,20 @@ namespace DiggGame
 				                    SvSoundPlayList.PlaySoundEffektPlayList("click", SvScreenManager.instance.gameOptions.volumeSoundEffect, 0);
                                     // B or the right mouse button toggles stone_Select, which the
                                     // belt legend calls hiding on the belt.
-                                    if (Stone.stone_List[StenLista].stone_Select == true)
-                                    { Stone.stone_List[StenLista].stone_Select = false; }
+                                    if (Stone.stone_List[stoneIndex].stone_Select == true)
+                                    { Stone.stone_List[stoneIndex].stone_Select = false; }
                                     else
-                                    { Stone.stone_List[StenLista].stone_Select = true; }
+                                    { Stone.stone_List[stoneIndex].stone_Select = true; }
                                 }
 
                                 if ((ms.LeftButton == ButtonState.Pressed && Lastms.LeftButton == ButtonState.Released) || (curPadState.Buttons.A == ButtonState.Pressed && lastPadState.Buttons.A == ButtonState.Released))
                                 {
                                     // Only one stone shows its info at a time: the others are
                                     // cleared before this one is set.
-                                    if (Stone.stone_List[StenLista].stone_Info != true)
+                                    if (Stone.stone_List[stoneIndex].stone_Info != true)
                                     {
-                                        Stone.ClearSelected();
-                                        Stone.stone_List[StenLista].stone_Info = true;
+                                        Stone.ClearInfo();
+                                        Stone.stone_List[stoneIndex].stone_Info = true;
                                     }
 
                                 }
@@ -1553,17 +1552,17 @@ namespace DiggGame
         /// Loads fonts, textures, stones and tools; contentLoadingDone turns true once everything
         /// is loaded.
         /// </summary>
-        public static void LoadContentBackGroundThread()
+        public static void LoadSharedContent()
         {
             GamePlayScreen.contentLoadingDone = false;
 
             // MonoGame DesktopGL makes textures on the main thread only: a loader thread would
             // wait for it while holding lockGDILoadContent, which the main thread waits for.
-            LoadContentWorkerThread();
+            LoadSharedContentWork();
         }
 
         //------------------------------------------------------------------
-        private static void LoadContentWorkerThread()
+        private static void LoadSharedContentWork()
         {
             // On Xbox 360 this pins the loader to hardware thread 4.
             Thread.CurrentThread.SetProcessorAffinity(4);

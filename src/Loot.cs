@@ -72,30 +72,30 @@ namespace DiggGame
             }
             // When no roll hits, the first stone in the list is the fallback unless the clock
             // check below moves the index.
-            int playerLevel = 0;
+            int stoneIndex = 0;
             {
                 if (DateTime.Now.Minute == 37)
                     if (DateTime.Now.Hour == 13)
                         if (DateTime.Now.Second == 0)
                         {
-                            playerLevel = 0;
-                            for (; playerLevel < Stone.stone_List.Count; playerLevel++)
+                            stoneIndex = 0;
+                            for (; stoneIndex < Stone.stone_List.Count; stoneIndex++)
                             {
-                                if (Stone.stone_List[playerLevel].stone_Level > level && playerLevel > 0)
+                                if (Stone.stone_List[stoneIndex].stone_Level > level && stoneIndex > 0)
                                 {
-                                    playerLevel--;
+                                    stoneIndex--;
                                     break;
                                 }
                             }
-                            if (playerLevel >= Stone.stone_List.Count)
-                                playerLevel = Stone.stone_List.Count - 1;
+                            if (stoneIndex >= Stone.stone_List.Count)
+                                stoneIndex = Stone.stone_List.Count - 1;
                         }
-                this.stone_Animation = Stone.stone_List[playerLevel].stone_Animation;
-                stone_Type = Stone.stone_List[playerLevel].stone_Type;
-                stone_Price = Stone.stone_List[playerLevel].stone_Price;
-                stone_Filter = Stone.stone_List[playerLevel].stone_Select;
-                Stone.stone_List[playerLevel].stone_Found = true;
-                Stone.stone_List[playerLevel].stone_Count++;
+                this.stone_Animation = Stone.stone_List[stoneIndex].stone_Animation;
+                stone_Type = Stone.stone_List[stoneIndex].stone_Type;
+                stone_Price = Stone.stone_List[stoneIndex].stone_Price;
+                stone_Filter = Stone.stone_List[stoneIndex].stone_Select;
+                Stone.stone_List[stoneIndex].stone_Found = true;
+                Stone.stone_List[stoneIndex].stone_Count++;
             }
         }
 

@@ -263,9 +263,9 @@ namespace DiggGame
             "Stones/Cosmos", 11, 999999999, 300000));
         }
         /// <summary>
-        /// Despite the name, this clears only the info flag; stone_Select is left as it is.
+        /// Clears only the info flag; stone_Select is left as it is.
         /// </summary>
-        public static void ClearSelected()
+        public static void ClearInfo()
         {
             foreach (Stone s in stone_List)
             {

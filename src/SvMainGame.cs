@@ -60,7 +60,7 @@ namespace DiggGame
 
             gameInput = new SvGameInput();
 
-            GamePlayScreen.LoadContentBackGroundThread();
+            GamePlayScreen.LoadSharedContent();
             
             base.Initialize();
         }

@@ -193,7 +193,7 @@ namespace DiggGame
 
             if (loadingGame)
             {
-                //Check if content loading thread has finished
+                //Check if content loading has finished
                 if (GamePlayScreen.contentLoadingDone)
                 {
                     // Launch a new gamescreen
