@@ -23,10 +23,10 @@ namespace DiggGame
         public Vector2 position;
         public float rotation = 0.1f;
         public float scale = 0.4f;
-        public int colorInt2 = 150;
-        public bool scalebool;
+        public int glowColorInt = 150;
+        public bool scaleGrowing;
         public bool isVisible = true;
-        public bool checkstop;
+        public bool mined;
         public int stoptime;
         public int colorInt;
 
@@ -108,16 +108,16 @@ namespace DiggGame
             long result = 0;
             position.X -= 4f;
             // Slides in from the right at 4 pixels per frame and stops at x = 600 until mined.
-            if (position.X <= 600f && !checkstop)
+            if (position.X <= 600f && !mined)
             {
                 position.X = 600f;
                 stoptime++;
                 // Per-frame fade steps scale with damage, e.g. damage 100 gives 2000 / 100 = 20,
                 // so glow drops 150 / 20 = 7 and the stone brightens 255 / 20 = 12 per frame.
                 if (damage_value_max < 2000)
-                    colorInt2 -= 150 / (2000 / (int)damage_value_max);
+                    glowColorInt -= 150 / (2000 / (int)damage_value_max);
                 else
-                    colorInt2 = 0;
+                    glowColorInt = 0;
                 if (5000 / (int)damage_value_max >= 1 && damage_value_max < 2000)
                     colorInt += 255 / (2000 / (int)damage_value_max);
                 else
@@ -131,7 +131,7 @@ namespace DiggGame
             {
                 result = stone_Price;
                 stone_Price = 0;
-                checkstop = true;
+                mined = true;
                 colorInt = 255;
             }
             if (position.X < -100f)
@@ -139,14 +139,14 @@ namespace DiggGame
             rotation += 0.01f;
 
             // Pulses the glow scale between 0.3 and 0.4 at 0.003 per frame.
-            if (!scalebool)
+            if (!scaleGrowing)
                 scale -= 0.003f;
             else
                 scale += 0.003f;
             if (scale >= 0.4f)
-                scalebool = false;
+                scaleGrowing = false;
             if (scale <= 0.3f)
-                scalebool = true;
+                scaleGrowing = true;
             stenNamn = stone_Type;
             return result;
         }
@@ -155,25 +155,25 @@ namespace DiggGame
         {
             if (newStone)
             {
-                Texture2D temp;
+                Texture2D glowTexture;
                 // Rarer stones, with a larger stone_Chance, get a stronger glow; below 170 all use
                 // the grey one.
                 if (stone_Chance >= 100000)
-                    temp = textureGlow6;
+                    glowTexture = textureGlow6;
                 else if( stone_Chance >= 10000)
-                    temp = textureGlow5;
+                    glowTexture = textureGlow5;
                 else if( stone_Chance >= 1000)
-                    temp = textureGlow4;
+                    glowTexture = textureGlow4;
                 else if( stone_Chance >= 500)
-                    temp = textureGlow3;
+                    glowTexture = textureGlow3;
                 else if( stone_Chance >= 170)
-                    temp = textureGlow2;
+                    glowTexture = textureGlow2;
                 else if( stone_Chance >= 50)
-                    temp = textureGlow1;
+                    glowTexture = textureGlow1;
                 else
-                    temp = textureGlow1;
+                    glowTexture = textureGlow1;
 
-                spriteBatch.Draw(temp, position, null, new Microsoft.Xna.Framework.Color(colorInt2, colorInt2, colorInt2, colorInt2), rotation, new Vector2(250, 250), scale, SpriteEffects.None, 0f);
+                spriteBatch.Draw(glowTexture, position, null, new Microsoft.Xna.Framework.Color(glowColorInt, glowColorInt, glowColorInt, glowColorInt), rotation, new Vector2(250, 250), scale, SpriteEffects.None, 0f);
             }
             spriteBatch.Draw(stone_Animation.GetTexture(Time), position, null, new Microsoft.Xna.Framework.Color(colorInt, colorInt, colorInt), 0f, new Vector2(125, 125), 0.4f, SpriteEffects.None, 0f);
         }

@@ -13,8 +13,8 @@ namespace DiggGame
         public float rotation;
         private float rotationchange;
         private float scale;
-        private float scale2 = 0.001f;
-        private float scale3;
+        private float scaleDecrease = 0.001f;
+        private float maxScale;
         public int speedY;
         public int speedX;
         public bool isVisible = true;
@@ -23,7 +23,7 @@ namespace DiggGame
 
         public Particle(Texture2D newTexture, Vector2 newPosition, float newScale)
         {
-            scale3 = newScale;
+            maxScale = newScale;
             texture = newTexture;
             position = newPosition;
             // Next excludes its upper bound, so spin per frame is -0.10 to 0.09 radians.
@@ -31,7 +31,7 @@ namespace DiggGame
             rotationchange /= 100;
             // Start scale is half to just under the full newScale, divided by 500, e.g. newScale
             // 100 gives 0.1 to 0.198.
-            scale = random.Next((int)scale3 / 2, (int)scale3);
+            scale = random.Next((int)maxScale / 2, (int)maxScale);
             scale /= 500;
             // Starts between 20 pixels up and 9 down per frame; Update adds 1 each frame as
             // gravity.
@@ -50,7 +50,7 @@ namespace DiggGame
             rotation += rotationchange;
             // Shrinks by 0.001 per frame while scale is positive.
             if (scale > 0)
-                scale -= scale2;
+                scale -= scaleDecrease;
         }
 
         public void Draw(SpriteBatch spriteBatch)

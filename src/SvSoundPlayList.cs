@@ -185,9 +185,9 @@ namespace DiggGame
                 }
             }
 
-            foreach (SvGameSound senSound in removeSoundList)
+            foreach (SvGameSound sound in removeSoundList)
             {
-                soundPlayList.Remove(senSound);
+                soundPlayList.Remove(sound);
             }
         }
     }
