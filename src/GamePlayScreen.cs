@@ -1140,7 +1140,7 @@ namespace DiggGame
 
                                     // Count and price are widened to long before multiplying to
                                     // avoid int overflow.
-                                    countStr = "Earnings: " + ConvertToMoneyString(((long)sten.stone_Count * (long)sten.stone_Price).ToString()) + " $";
+                                    countStr = "Earnings: " + ConvertToMoneyString(((long)sten.stone_Count * sten.stone_Price).ToString()) + " $";
 
                                     textSize = Font4.MeasureString(countStr);
 
@@ -1291,9 +1291,9 @@ namespace DiggGame
             {
                 // The saving icon fades in and out over 3000 ms, fully opaque at 1500 ms, e.g. at
                 // 750 ms alpha is 0.5.
-                float alpha = MathHelper.Clamp(1 - Math.Abs(1500 - savingAnimation) / 1500.0f, 0.0f, 1.0f);
+                float alpha = MathHelper.Clamp(1 - Math.Abs(SAVE_ANIM_TIME / 2 - savingAnimation) / (SAVE_ANIM_TIME / 2f), 0.0f, 1.0f);
                 spriteBatch.Draw(savingTexture, new Rectangle(25, screenManager.screenSize.Height - 25 - savingTexture.Height, savingTexture.Width, savingTexture.Height),
-                    new Rectangle?(savingTexture.Bounds), Color.White * (alpha));
+                    savingTexture.Bounds, Color.White * alpha);
                 savingAnimation -= gameTime.ElapsedGameTime.Milliseconds;
             }
 

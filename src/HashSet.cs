@@ -53,7 +53,7 @@ namespace DiggGame
             Link l;
             for (l = hashArray[index]; l != null; l = l.next)
             {
-                if (l.hash == k && (Object)(l.t) == (Object)t)
+                if (l.hash == k && l.t == t)
                     return true;
             }
             return false;
@@ -81,7 +81,7 @@ namespace DiggGame
                 l.t = t;
                 return true;
             }
-            if (l.hash == hc && (Object)(l.t) == (Object)t) // found, return false
+            if (l.hash == hc && l.t == t) // found, return false
                 return false;
             return MaybeInsert(ref (l.next), hc, t);
         }

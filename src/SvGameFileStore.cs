@@ -225,9 +225,8 @@ namespace DiggGame
             // a signal.
             int eventTimeout = 1000;
 
-            Thread thisWorkerThread = Thread.CurrentThread;
             // Pins the worker to hardware thread 3, away from the threads the game runs on.
-            thisWorkerThread.SetProcessorAffinity(new[] { 3 });
+            Thread.CurrentThread.SetProcessorAffinity(new[] { 3 });
 
             while (!exitWorkerThread)
             {
@@ -319,8 +318,7 @@ namespace DiggGame
                                 {
                                     if (fileStoreWorkList.Count > 0)
                                     {
-                                        SvFileStoreWork fileStoreWork;
-                                        fileStoreWork = fileStoreWorkList[0];
+                                        SvFileStoreWork fileStoreWork = fileStoreWorkList[0];
                                         // Requests are served first in, first out, one per wake.
                                         fileStoreWorkList.RemoveAt(0);
 
@@ -718,8 +716,7 @@ namespace DiggGame
                     {
                         // Reset from the current screen, so a setting saved on a different display
                         // cannot exceed today's safe area.
-                        gameOptions.titleSafeAreaX = SvScreenManager.instance.titleSafeArea.X;
-                        gameOptions.titleSafeAreaX = gameOptions.titleSafeAreaX * -1;
+                        gameOptions.titleSafeAreaX = SvScreenManager.instance.titleSafeArea.X * -1;
                     }
                     // Volumes outside 0 to 1 become full volume, not the 0.80 default.
                     if ((gameOptions.volumeSoundBackground < 0.0f) ||

@@ -278,7 +278,7 @@ namespace DiggGame
                     else if (gameInput.btPressedButtonA())
                     {
                         SvScreenManager.instance.gameOptions.titleSafeAreaX = screenManager.titleSafeArea.X;
-                        SvGameFileStore.SaveGameOptionsToFile(SvScreenManager.instance.gameOptions, new FileSaving_Delegate(FileSaving_Event));
+                        SvGameFileStore.SaveGameOptionsToFile(SvScreenManager.instance.gameOptions, FileSaving_Event);
                         SvSoundPlayList.PlaySoundEffektPlayList("button_select", SvScreenManager.instance.gameOptions.volumeSoundEffect);
 
                         // On first run there is no stack entry to return to, so the top menu is
@@ -393,7 +393,7 @@ namespace DiggGame
                     {
                         // Erasing replaces the shared save work object, so later menu builds see
                         // no saved game and show Start instead of Continue.
-                        GamePlayScreen.fileStoreWork = new SvFileStoreWork(STORAGE_WORK.ERASE, "GameState", new MemoryStream(), new FileSaving_Delegate(FileSaving_Event));
+                        GamePlayScreen.fileStoreWork = new SvFileStoreWork(STORAGE_WORK.ERASE, "GameState", new MemoryStream(), FileSaving_Event);
                         SvGameFileStore.StartStreamWorkToFile(GamePlayScreen.fileStoreWork, false);
                         OnSelectedMenu(MenuType.Back);
                     }
@@ -416,7 +416,7 @@ namespace DiggGame
                     case MenuType.Audio:
                         showScreenSafeAreaFirstTime = false;
                         SvScreenManager.instance.gameOptions.titleSafeAreaX = screenManager.titleSafeArea.X;
-                        SvGameFileStore.SaveGameOptionsToFile(SvScreenManager.instance.gameOptions, new FileSaving_Delegate(FileSaving_Event));
+                        SvGameFileStore.SaveGameOptionsToFile(SvScreenManager.instance.gameOptions, FileSaving_Event);
                         SvSoundPlayList.PlaySoundEffektPlayList("button_select", SvScreenManager.instance.gameOptions.volumeSoundEffect);
 
                         break;

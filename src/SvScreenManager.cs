@@ -262,7 +262,7 @@ namespace DiggGame {
             this.titleSafeArea.Y = (this.screenSize.Height - this.titleSafeArea.Height) / 2;
 
             // With the numbers above the scale is 1152/1280 = 0.9.
-            this.titleSafeAreaScale = (float)this.titleSafeArea.Width / (float)this.screenSize.Width;
+            this.titleSafeAreaScale = (float)this.titleSafeArea.Width / this.screenSize.Width;
         }
 
         public void AddPopUpScreen(SvScreenBase screen) {

@@ -65,7 +65,6 @@ namespace DiggGame
             AddSoundToList(content, "menu_focus", @"Sound/button", 1.0f);
             AddSoundToList(content, "menu_select", @"Sound/button", 0.7f);
             AddSoundToList(content, "button_select", @"Sound/button", 0.3f);
-            AddSoundToList(content, "button_select", @"Sound/button", 0.3f);
             AddSoundToList(content, "music", @"Sound/bird", 1.0f);
             AddSoundToList(content, "Axe_Hit_Sound", @"Sound/hit", 1.0f);
             AddSoundToList(content, "laserSound", @"Sound/laser", 1.0f);
