@@ -1,3 +1,4 @@
+#region Using Statements
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -10,7 +11,7 @@ using Microsoft.Xna.Framework.Media;
 
 //Local DiggGame lib
 using DiggGame;
-#region Using Statements
+#endregion
 
 namespace DiggGame
 {
@@ -27,4 +28,3 @@ namespace DiggGame
     }
     #endregion
 }
-#endregion
